@@ -106,6 +106,7 @@ namespace TestLibrary
         /// </summary>
         public void WriteDumpLog(object sourceObject, string caption)
         {
+            string body = sourceObject.ToString();
             lock (this.syncObject)
             {
                 string text = string.Format("[{0}] {1}", DateTime.Now.ToString("HH:mm:ss"), caption);
@@ -113,7 +114,7 @@ namespace TestLibrary
                 {
                     streamWriter.WriteLine(text);
                     streamWriter.WriteLine("--------------------------------------------------");
-                    streamWriter.WriteLine(sourceObject.ToString());
+                    streamWriter.WriteLine(body);
                     streamWriter.WriteLine("--------------------------------------------------");
                 }
             }

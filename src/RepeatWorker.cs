@@ -95,6 +95,7 @@ namespace TestLibrary
                 this.isRunning = true;
                 // Reset here so a worker stopped earlier can loop again.
                 this.continueLoop = true;
+                this.isSleep = false;
 
                 if (this.thread != null)
                 {

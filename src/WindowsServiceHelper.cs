@@ -11,9 +11,7 @@ namespace TestLibrary
     {
         public static int CreateWindowsService(string serviceName, string argumentList)
         {
-            // The binPath value is wrapped in quotes as is; quotes already inside argumentList are
-            // not escaped.
-            Process process = GetProcess("sc.exe", "create " + QuoteArgument(serviceName) + " binPath= \"" + argumentList + "\"");
+            Process process = GetProcess("sc.exe", "create " + QuoteArgument(serviceName) + " binPath= " + QuoteArgument(argumentList));
             process.Start();
             process.WaitForExit();
 
