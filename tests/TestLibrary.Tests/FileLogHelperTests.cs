@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using TestLibrary;
 using Xunit;
 
 namespace TestLibrary.Tests

@@ -1,5 +1,4 @@
 using System;
-using TestLibrary;
 using Xunit;
 
 namespace TestLibrary.Tests
