@@ -11,38 +11,46 @@ namespace TestLibrary
     {
         public static int CreateWindowsService(string serviceName, string argumentList)
         {
-            Process process = GetProcess("sc.exe", "create " + QuoteArgument(serviceName) + " binPath= " + QuoteArgument(argumentList));
-            process.Start();
-            process.WaitForExit();
+            using (Process process = GetProcess("sc.exe", "create " + QuoteArgument(serviceName) + " binPath= " + QuoteArgument(argumentList)))
+            {
+                process.Start();
+                process.WaitForExit();
 
-            return process.ExitCode;
+                return process.ExitCode;
+            }
         }
 
         public static int StartWindowsService(string serviceName)
         {
-            Process process = GetProcess("sc.exe", "start " + QuoteArgument(serviceName));
-            process.Start();
-            process.WaitForExit();
+            using (Process process = GetProcess("sc.exe", "start " + QuoteArgument(serviceName)))
+            {
+                process.Start();
+                process.WaitForExit();
 
-            return process.ExitCode;
+                return process.ExitCode;
+            }
         }
 
         public static int StopWindowsService(string serviceName)
         {
-            Process process = GetProcess("sc.exe", "stop " + QuoteArgument(serviceName));
-            process.Start();
-            process.WaitForExit();
+            using (Process process = GetProcess("sc.exe", "stop " + QuoteArgument(serviceName)))
+            {
+                process.Start();
+                process.WaitForExit();
 
-            return process.ExitCode;
+                return process.ExitCode;
+            }
         }
 
         public static int DeleteWindowsService(string serviceName)
         {
-            Process process = GetProcess("sc.exe", "delete " + QuoteArgument(serviceName));
-            process.Start();
-            process.WaitForExit();
+            using (Process process = GetProcess("sc.exe", "delete " + QuoteArgument(serviceName)))
+            {
+                process.Start();
+                process.WaitForExit();
 
-            return process.ExitCode;
+                return process.ExitCode;
+            }
         }
 
         /// <summary>
