@@ -108,7 +108,7 @@ namespace TestLibrary
                     this.thread = null;
                 }
 
-                this.thread = new Thread(new ThreadStart(ProcessThread));
+                this.thread = new Thread(this.ProcessThread);
                 // A background thread does not keep the process alive on shutdown.
                 this.thread.IsBackground = true;
                 this.thread.Start();
