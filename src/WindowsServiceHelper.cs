@@ -93,7 +93,7 @@ namespace TestLibrary
         private static Process GetProcess(string filePath, string argumentList)
         {
             // The runas verb needs UseShellExecute, which also means output cannot be redirected.
-            Process process = new Process()
+            return new Process()
             {
                 StartInfo =
                 {
@@ -104,8 +104,6 @@ namespace TestLibrary
                     Arguments = argumentList,
                 }
             };
-
-            return process;
         }
     }
 }
